@@ -187,10 +187,15 @@ namespace GeneXus.Data.NTier
 
       public void SetParameter( int i, DateTime value )
       {
-         command.Parameters.AddWithValue((string)((Object[])def.parmBinds[i - 1])[0], value);
+         Bind(i, value);
       }
 
       public void SetParameter( int i, string value )
+      {
+         Bind(i, value);
+      }
+
+      private void Bind( int i, Object value )
       {
          command.Parameters.AddWithValue((string)((Object[])def.parmBinds[i - 1])[0], value);
       }
