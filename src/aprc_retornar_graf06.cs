@@ -231,8 +231,6 @@ namespace GeneXus.Programs
                }
             }
          );
-         /* GeneXus formulas */
-         Gx_date = DateTimeUtil.Today( context);
          /* GeneXus formulas. */
          Gx_date = DateTimeUtil.Today( context);
          context.Gx_err = 0;
