@@ -135,7 +135,7 @@ namespace GeneXus.Programs
          AV35GXV1 = 1;
          while ( AV35GXV1 <= AV22Col_ProyEstado.Count )
          {
-            AV23ProyEstado = (string)(AV22Col_ProyEstado.Item(AV35GXV1));
+            AV23ProyEstado = AV22Col_ProyEstado.Item(AV35GXV1);
             AV17name = gxdomainestadoproyecto.getDescription(context,AV23ProyEstado);
             // Same sentinel trick per series. Data "|,3,0,5" becomes "3,0,5". With no months, "|"
             // is removed on its own, leaving an empty array.
@@ -143,17 +143,16 @@ namespace GeneXus.Programs
             AV36GXV2 = 1;
             while ( AV36GXV2 <= AV30col_sdt_meses.Count )
             {
-               AV31sdt_meses = ((Sdtsdt_meses)AV30col_sdt_meses.Item(AV36GXV2));
+               AV31sdt_meses = AV30col_sdt_meses.Item(AV36GXV2);
                AV11total = 0;
                /* Using cursor P005O2 */
                pr_default.execute(0, new Object[] {AV9FechaDesde, AV31sdt_meses.gxTpr_Mesfchfin, AV31sdt_meses.gxTpr_Mesfchini, AV23ProyEstado, AV25TipoAreaGraf});
                // COUNT(*) always returns one row, so index 0 is read directly after execute.
-               cV11total = P005O2_AV11total[0];
+               AV11total = AV11total+P005O2_AV11total[0];
                pr_default.close(0);
-               AV11total = (long)(AV11total+cV11total);
                // Counts are formatted as whole numbers in a 10-character field and then trimmed.
                // For example, 12 becomes "12".
-               AV18data = AV18data + "," + StringUtil.Trim( StringUtil.Str( (decimal)(AV11total), 10, 0));
+               AV18data = AV18data + "," + StringUtil.Trim( StringUtil.Str( AV11total, 10, 0));
                // Categories are built only during the first status pass, so each month label
                // appears once. Marca is set after the first outer iteration.
                if ( AV15Marca == 0 )
@@ -166,7 +165,7 @@ namespace GeneXus.Programs
                   // a quote would break the generated script.
                   AV14categories = AV14categories + "'" + AV31sdt_meses.gxTpr_Mesdescc + "'";
                }
-               AV36GXV2 = (int)(AV36GXV2+1);
+               AV36GXV2 = AV36GXV2+1;
             }
             AV15Marca = 1;
             AV18data = StringUtil.StringReplace( AV18data, "|,", "");
@@ -174,7 +173,7 @@ namespace GeneXus.Programs
             // The status description from the domain is also embedded in single quotes inside the
             // script.
             AV19series = AV19series + ",{name: '" + AV17name + "',data: [" + AV18data + "]}";
-            AV35GXV1 = (int)(AV35GXV1+1);
+            AV35GXV1 = AV35GXV1+1;
          }
          AV19series = StringUtil.StringReplace( AV19series, "|,", "");
          AV19series = StringUtil.StringReplace( AV19series, "|", "");
@@ -222,7 +221,6 @@ namespace GeneXus.Programs
          AV17name = "";
          AV18data = "";
          AV31sdt_meses = new Sdtsdt_meses(context);
-         scmdbuf = "";
          P005O2_AV11total = new long[1] ;
          pr_default = new DataStoreProvider(context, new aprc_retornar_graf06__default(),
             new Object[][] {
@@ -240,8 +238,6 @@ namespace GeneXus.Programs
       private int AV35GXV1 ;
       private int AV36GXV2 ;
       private long AV11total ;
-      private long cV11total ;
-      private string scmdbuf ;
       private DateTime AV9FechaDesde ;
       private DateTime AV21FechaLimite ;
       private DateTime Gx_date ;
