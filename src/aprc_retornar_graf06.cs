@@ -132,18 +132,18 @@ namespace GeneXus.Programs
          // A "|" sentinel stands in front of the first ",{...}" so the leading comma can be
          // stripped afterwards with "|," instead of tracking the first item.
          AV19series = "|" ;
-         AV35GXV1 = 1;
-         while ( AV35GXV1 <= AV22Col_ProyEstado.Count )
+         AV35ProyEstadoIdx = 1;
+         while ( AV35ProyEstadoIdx <= AV22Col_ProyEstado.Count )
          {
-            AV23ProyEstado = AV22Col_ProyEstado.Item(AV35GXV1);
+            AV23ProyEstado = AV22Col_ProyEstado.Item(AV35ProyEstadoIdx);
             AV17name = gxdomainestadoproyecto.getDescription(context,AV23ProyEstado);
             // Same sentinel trick per series. Data "|,3,0,5" becomes "3,0,5". With no months, "|"
             // is removed on its own, leaving an empty array.
             AV18data = "|" ;
-            AV36GXV2 = 1;
-            while ( AV36GXV2 <= AV30col_sdt_meses.Count )
+            AV36MesIdx = 1;
+            while ( AV36MesIdx <= AV30col_sdt_meses.Count )
             {
-               AV31sdt_meses = AV30col_sdt_meses.Item(AV36GXV2);
+               AV31sdt_meses = AV30col_sdt_meses.Item(AV36MesIdx);
                AV11total = 0;
                /* Using cursor P005O2 */
                pr_default.execute(0, new Object[] {AV9FechaDesde, AV31sdt_meses.gxTpr_Mesfchfin, AV31sdt_meses.gxTpr_Mesfchini, AV23ProyEstado, AV25TipoAreaGraf});
@@ -165,7 +165,7 @@ namespace GeneXus.Programs
                   // a quote would break the generated script.
                   AV14categories = AV14categories + "'" + AV31sdt_meses.gxTpr_Mesdescc + "'";
                }
-               AV36GXV2 = AV36GXV2+1;
+               AV36MesIdx = AV36MesIdx+1;
             }
             AV15Marca = 1;
             AV18data = StringUtil.StringReplace( AV18data, "|,", "");
@@ -173,7 +173,7 @@ namespace GeneXus.Programs
             // The status description from the domain is also embedded in single quotes inside the
             // script.
             AV19series = AV19series + ",{name: '" + AV17name + "',data: [" + AV18data + "]}";
-            AV35GXV1 = AV35GXV1+1;
+            AV35ProyEstadoIdx = AV35ProyEstadoIdx+1;
          }
          AV19series = StringUtil.StringReplace( AV19series, "|,", "");
          AV19series = StringUtil.StringReplace( AV19series, "|", "");
@@ -235,8 +235,8 @@ namespace GeneXus.Programs
       }
 
       private short AV15Marca ;
-      private int AV35GXV1 ;
-      private int AV36GXV2 ;
+      private int AV35ProyEstadoIdx ;
+      private int AV36MesIdx ;
       private long AV11total ;
       private DateTime AV9FechaDesde ;
       private DateTime AV21FechaLimite ;
