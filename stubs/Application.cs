@@ -1,5 +1,6 @@
 // Stand-in for the web application's runtime context: the data stores loaded from the settings,
-// the caller's session, date parsing, the theme and the error code.
+// the caller's session, date parsing and the error code. The theme is taken and not applied:
+// nothing renders here.
 using GeneXus.Data;
 using GeneXus.Http;
 using GeneXus.Utils;
@@ -21,7 +22,6 @@ namespace GeneXus.Application
    public class GxContext : IGxContext
    {
       internal Dictionary<string, IGxDataStore> dataStores = new Dictionary<string, IGxDataStore>();
-      internal string theme;
       private GxWebSession session = new GxWebSession();
 
       public LocalUtil localUtil { get; } = new LocalUtil();
@@ -40,7 +40,6 @@ namespace GeneXus.Application
 
       public void SetDefaultTheme( string theme )
       {
-         this.theme = theme;
       }
 
       public void SetSubmitInitialConfig( IGxContext caller )
